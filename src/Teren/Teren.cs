@@ -145,7 +145,7 @@ namespace Teren
     /// Picks two neighbours of (x, y) that stay inside the grid; on the last column or row it uses
     /// the neighbours behind instead of ahead, so the triangle never indexes outside wysokosc.
     /// </summary>
-    void ustalPunktyTrojkata(int x, int y, out Vector3 p1, out Vector3 p2)
+    internal void ustalPunktyTrojkata(int x, int y, out Vector3 p1, out Vector3 p2)
     {
       int x1, y1, x2, y2;
       if (x < szerokoscX - 1 && y < szerokoscY - 1)

@@ -1,0 +1,26 @@
+using System.Runtime.InteropServices;
+using Microsoft.Xna.Framework.Graphics;
+using Xunit;
+
+namespace Teren.Tests
+{
+  public class GALDALIXTests
+  {
+    [Fact]
+    public void DeklaracjeZgadzajaSiePolamiStruktur()
+    {
+      Sprawdz<GALDALIX.VertexPositionColorNormal>(GALDALIX.VertexPositionColorNormal.VertexDeclaration);
+      Sprawdz<GALDALIX.VertexPositionColorNormalTexture>(GALDALIX.VertexPositionColorNormalTexture.VertexDeclaration);
+    }
+
+    static void Sprawdz<T>(VertexDeclaration deklaracja) where T : struct
+    {
+      Assert.Equal(Marshal.SizeOf<T>(), deklaracja.VertexStride);
+      foreach (VertexElement element in deklaracja.GetVertexElements())
+      {
+        string pole = element.VertexElementUsage == VertexElementUsage.TextureCoordinate ? "TextureCoordinate" : element.VertexElementUsage.ToString();
+        Assert.Equal((int)Marshal.OffsetOf<T>(pole), element.Offset);
+      }
+    }
+  }
+}
