@@ -13,14 +13,12 @@ namespace Teren.Tests
       Sprawdz<GALDALIX.VertexPositionColorNormalTexture>(GALDALIX.VertexPositionColorNormalTexture.VertexDeclaration);
     }
 
+    // Each element's usage names the struct field it describes.
     static void Sprawdz<T>(VertexDeclaration deklaracja) where T : struct
     {
       Assert.Equal(Marshal.SizeOf<T>(), deklaracja.VertexStride);
       foreach (VertexElement element in deklaracja.GetVertexElements())
-      {
-        string pole = element.VertexElementUsage == VertexElementUsage.TextureCoordinate ? "TextureCoordinate" : element.VertexElementUsage.ToString();
-        Assert.Equal((int)Marshal.OffsetOf<T>(pole), element.Offset);
-      }
+        Assert.Equal((int)Marshal.OffsetOf<T>(element.VertexElementUsage.ToString()), element.Offset);
     }
   }
 }
