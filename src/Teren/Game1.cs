@@ -11,8 +11,8 @@ namespace Teren
   {
     GraphicsDeviceManager graphics;
     SpriteBatch spriteBatch;
-    Microsoft.Xna.Framework.Graphics.Texture2D mapaWysokosci;
-    Microsoft.Xna.Framework.Graphics.BasicEffect efekt;
+    Texture2D mapaWysokosci;
+    BasicEffect efekt;
 
     Teren teren;
 
@@ -42,7 +42,7 @@ namespace Teren
 
     protected override void LoadContent()
     {
-      spriteBatch = new Microsoft.Xna.Framework.Graphics.SpriteBatch(base.GraphicsDevice);
+      spriteBatch = new SpriteBatch(GraphicsDevice);
       mapaWysokosci = Content.Load<Texture2D>("Heightmap");
 
       // Scales of 0.05 make a 200 pixel map 10 units wide, and 0.01 turns the 0 to 255 heights
