@@ -27,7 +27,7 @@ namespace Teren
       efekt = new BasicEffect(graphics.GraphicsDevice);
       // The terrain starts tilted a quarter of pi about X so that it is seen at an angle rather
       // than straight from above.
-      efekt.World = Matrix.CreateRotationX(-0.25f * MathHelper.Pi);
+      efekt.World = Matrix.CreateRotationX(-MathHelper.PiOver4);
       efekt.Projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver2, graphics.GraphicsDevice.Viewport.AspectRatio, 1, 100);
       // The camera sits 10 units up Z and looks at the origin; it must stay inside the
       // projection's 1 to 100 depth range.
