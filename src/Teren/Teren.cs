@@ -57,8 +57,7 @@ namespace Teren
       if (iloscWerteksow == 0)
         throw new Exception("Brak danych");
 
-      GALDALIX.VertexPositionColorNormalTexture[] werteksy;
-      werteksy = new GALDALIX.VertexPositionColorNormalTexture[iloscWerteksow];
+      GALDALIX.VertexPositionColorNormalTexture[] werteksy = new GALDALIX.VertexPositionColorNormalTexture[iloscWerteksow];
       // Shifts the grid so its centre sits at the origin, which is where the camera looks and what
       // the World rotation turns around.
       Vector3 przesuniecie = new Vector3(skalaX * szerokoscX, skalaY * szerokoscY, 0) / 2;
